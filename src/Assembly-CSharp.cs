@@ -1,3 +1,4 @@
+using System.Collections;
 using EZCameraShake;
 using TMPro;
 using UnityEngine;
@@ -6,6 +7,12 @@ using UnityEngine.UI;
 public class Arena : MonoBehaviour
 {
   public GameObject arenaError;
+  public CameraBounds bounds;
+
+  public void SetSize(CameraBounds bounds)
+  {
+    this.bounds = bounds;
+  }
 
   public void PlayAudio()
   {
@@ -36,9 +43,20 @@ public class Bodypart : MonoBehaviour
   public Snake snake;
   public float rotationSpeed;
   public FlashIntensity flash;
+  public Animator animator;
 
   private void Start()
   {
+  }
+
+  public IEnumerator MoveToRoutine(float speed, Vector3 from, Vector3 to)
+  {
+    this.transform.position = from;
+    while (this.transform.position != to)
+    {
+      this.transform.position = Vector3.MoveTowards(this.transform.position, to, speed * Time.deltaTime);
+      yield return null;
+    }
   }
 
   private void Update()
@@ -60,6 +78,8 @@ public class CameraRig : MonoBehaviour
   public Transform[] positions = null;
   public float animationDuration = 1f;
   public AnimationCurve curve = new AnimationCurve();
+  public Camera camera;
+  public Animator animator;
   /// <summary>
   /// Starts at 1 so Update stays idle until NavigateToPosition resets it.
   /// </summary>
