@@ -124,7 +124,7 @@ public static class MainScene {
 /// </summary>
 public static class Program {
 
-	static void Main() {
+	public static void Main() {
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		SceneManager.AddScene("Main", MainScene.Build);
 		SceneManager.LoadScene("Main");
@@ -166,7 +166,7 @@ public static class Program {
 	/// <summary>
 	/// What the screen shows now.
 	/// </summary>
-	public static string Status() {
+	static string Status() {
 		GameController game = Game();
 		Food[] foods = UnityEngine.Object.FindObjectsOfType<Food>();
 		string food = foods.Length == 0 ? "-" : string.Concat(foods.Select(f => Position(f.transform.position)));

@@ -103,9 +103,13 @@ public class GameController: MonoBehaviour {
 	/// Shakes the camera, plays the explosion and destroys the snake.
 	/// </summary>
 	IEnumerator GameOverRoutine() {
-		// Every call starts a new coroutine and replays the shake and explosion, because the state
-		// is set here but never checked before starting.
+		// Only a game in play ends, and only once.
+		if(state != State.Game) {
+			yield break;
+		}
 		state = State.End;
+
+		GlobalAudio.Instance.PlayOneShot(gameOverFX);
 
 		// Camera shake
 		cam.animator.Play("apocalypse");
@@ -118,6 +122,8 @@ public class GameController: MonoBehaviour {
 
 		//Destroy Snake
 		yield return StartCoroutine(snake.DestroyBodyRoutine());
+
+		screen.Show();
 	}
 
 	public void Eat() {

@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Hide and Show have empty bodies, so calling them does nothing yet.
+/// The title and game over screen: its label and press prompt.
 /// </summary>
 public class GameOverScreen : MonoBehaviour {
 
@@ -10,9 +10,13 @@ public class GameOverScreen : MonoBehaviour {
 	public GameObject press;
 
 	public void Hide() {
+		label.enabled = false;
+		press.SetActive(false);
 	}
 
 	public void Show() {
+		label.enabled = true;
+		press.SetActive(true);
 	}
 
 }

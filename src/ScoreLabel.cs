@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Update is empty, so animationSmoothness and scale have no effect yet.
+/// The score: pops to scale when it changes and eases back at animationSmoothness.
 /// </summary>
 public class ScoreLabel : MonoBehaviour {
 
@@ -17,9 +17,11 @@ public class ScoreLabel : MonoBehaviour {
 	public void SetScore(int score) {
 		// Awake must run first; until then text is null and this throws.
 		text.text = score.ToString();
+		transform.localScale = Vector3.one * scale;
 	}
 
 	void Update() {
+		transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * animationSmoothness);
 	}
 
 }

@@ -52,9 +52,9 @@ public class Snake : MonoBehaviour {
 	public void Reset() {
 		transform.position = new Vector3(0.5f, 0.5f);
 		GetComponent<LineRenderer>().enabled = true;
-		// Reset turns the head's box collider off.
-		GetComponent<BoxCollider2D>().enabled = false;
+		GetComponent<BoxCollider2D>().enabled = true;
 		GetComponent<SnakeHead>().enabled = true;
+		locked = true;
 	}
 
 	/// <summary>
@@ -71,6 +71,7 @@ public class Snake : MonoBehaviour {
 		part.GetComponent<AudioSource>().volume = 1;
 
 		// update the tail
+		part.target = tail;
 		tail = part.transform;
 
 		// this is the first part of the body
@@ -88,6 +89,8 @@ public class Snake : MonoBehaviour {
 			part.transform.position = startPos;
 			StartCoroutine(part.GetComponent<Bodypart>().MoveToRoutine(2, startPos, position));
 		}
+
+		ouroboros();
 	}
 
 	/// <summary>
@@ -212,6 +215,11 @@ public class Snake : MonoBehaviour {
 			hungry--;
 		}
 
+		// steer with the thumbstick while the finger is down
+		if(Input.GetMouseButton(0)) {
+			UpdateTargetDirection();
+		}
+
 		// add directional input
 		if(Input.GetKeyDown(KeyCode.RightArrow)) {
 
@@ -295,7 +303,7 @@ public class Snake : MonoBehaviour {
 	/// </summary>
 	private void CheckForCollision() {
 		// The game ends only once the head is a full unit beyond the arena bounds. This check runs
-		// every frame, so it can fire again after the game is over.
+		// every frame; GameController ends the game once.
 		if(transform.position.x >= arena.bounds.x.max + 1) {
 			Debug.Log("I reached the bounds");
 			GameController.Instance.CollideWithArena();
@@ -334,6 +342,7 @@ public class Snake : MonoBehaviour {
 			// The score and a new food come from any other collider hit, but only food-tagged ones
 			// grow the snake.
 			if(collision.tag == "Food" || collision.tag == "Food(Clone)") {
+				collision.GetComponent<Food>().Consume();
 				hungry = 5;
 				SpawnBody();
 			}
