@@ -97,10 +97,9 @@ public class CameraRig : MonoBehaviour
 
   public void NavigateToPosition(int position)
   {
+    // The rig travels from the position it last headed for to the new one.
+    this.currentPosition = this.target;
     this.target = this.positions[position];
-    // The start point is the rig's own moving transform, so each frame lerps from where the rig is
-    // now rather than from a fixed origin.
-    this.currentPosition = this.transform;
     this.t = 0.0f;
   }
 
@@ -272,7 +271,6 @@ public class FlashInAnimation : MonoBehaviour
     if (this.t > 0.0f)
     {
       this.t -= Time.deltaTime;
-      this.SetAlpha(1f);
     }
     else
     {
@@ -357,8 +355,8 @@ public class FlashIntensity : MonoBehaviour
     else
       this.renderer.material.SetColor("_Color", Color.Lerp(this.renderer.material.GetColor("_Color"), this.baseColor, Time.deltaTime * this.colorSmoothness));
     // Turns itself off once the sprite colour, compared as an RGBA vector, is within 0.01 of
-    // baseColor.
-    if (Vector4.Distance(this.spriteRenderer.color, this.baseColor) <= 0.01f)
+    // baseColor and the intensity has eased back.
+    if (Vector4.Distance(this.spriteRenderer.color, this.baseColor) <= 0.01f && this.renderer.material.GetFloat(this.param) <= 1.01f)
       this.enabled = false;
   }
 }

@@ -55,24 +55,28 @@ public class GlobalAudio: MonoBehaviour {
 	void Awake() {
 		// The last instance to wake replaces any earlier one.
 		instance = this;
+		bgMusic = GetComponent<AudioSource>();
 	}
 
 	/// <summary>
 	/// Stops the background music.
 	/// </summary>
 	public void StopBGMusic() {
+		bgMusic.Stop();
 	}
 
 	/// <summary>
 	/// Starts the background music.
 	/// </summary>
 	public void StartBGMusic() {
+		bgMusic.Play();
 	}
 
 	/// <summary>
 	/// Play the selected audio source
 	/// </summary>
 	public void Play() {
+		bgMusic.Play();
 	}
 
 	/// <summary>
@@ -107,7 +111,7 @@ public class GlobalAudio: MonoBehaviour {
 		AudioSource[] existing = FindObjectsOfType<AudioSource>();
 
 		foreach(var s in existing) {
-			// bgMusic is never assigned in this file, so this check only excludes a null source.
+			// the music source is kept for the music
 			if(s != bgMusic && !s.isPlaying) {
 				source = s;
 				break;

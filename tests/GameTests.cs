@@ -48,12 +48,16 @@ public class GameTests {
 	static string Score(GameController game) => game.scoreCounter.GetComponent<TMP_Text>().text;
 
 	/// <summary>
-	/// Lays the live food one unit right of the head and steers into it.
+	/// Lays the newest food one unit right of the head, steers into it, and lays the next food out of the way.
 	/// </summary>
 	static void Eat(GameController game) {
-		Food food = Object.FindObjectsOfType<Food>().Last();
-		food.transform.position = game.snake.transform.position + Vector3.right;
-		Press(KeyCode.RightArrow, 10);
+		string before = Score(game);
+		Object.FindObjectsOfType<Food>().Last().transform.position = game.snake.transform.position + Vector3.right;
+		Press(KeyCode.RightArrow, 1);
+		for(int i = 0; i < 20 && Score(game) == before; i++) {
+			Player.Run(1);
+		}
+		Object.FindObjectsOfType<Food>().Last().transform.position = new Vector3(-6, -3);
 	}
 
 	[Fact]
