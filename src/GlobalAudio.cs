@@ -111,7 +111,7 @@ public class GlobalAudio: MonoBehaviour {
 		AudioSource[] existing = FindObjectsOfType<AudioSource>();
 
 		foreach(var s in existing) {
-			// the music source is kept for the music
+			// the music source (bgMusic) is never handed out
 			if(s != bgMusic && !s.isPlaying) {
 				source = s;
 				break;
