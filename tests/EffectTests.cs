@@ -49,6 +49,18 @@ public class EffectTests {
 		return most;
 	}
 
+	/// <summary>
+	/// The text's alpha after each of the frames.
+	/// </summary>
+	static List<float> Alphas(TMP_Text text, int frames) {
+		List<float> alphas = new List<float>();
+		for(int i = 0; i < frames; i++) {
+			Player.Run(1);
+			alphas.Add(text.color.a);
+		}
+		return alphas;
+	}
+
 	[Fact]
 	public void CameraRigMovesAndTurnsToAPositionOverItsDuration() {
 		CameraRig rig = null;
@@ -154,11 +166,7 @@ public class EffectTests {
 		});
 
 		Assert.Equal(0f, text.color.a);
-		List<float> alphas = new List<float>();
-		for(int i = 0; i < 60; i++) {
-			Player.Run(1);
-			alphas.Add(text.color.a);
-		}
+		List<float> alphas = Alphas(text, 60);
 		int flashes = alphas.Zip(alphas.Skip(1), (before, after) => before == 1f && after == 0f).Count(off => off);
 		Assert.Equal(3, flashes);
 		Assert.Equal(1f, alphas.Last());
@@ -198,11 +206,7 @@ public class EffectTests {
 			label.AddComponent<FlashText>();
 		});
 
-		List<float> alphas = new List<float>();
-		for(int i = 0; i < 200; i++) {
-			Player.Run(1);
-			alphas.Add(text.color.a);
-		}
+		List<float> alphas = Alphas(text, 200);
 		Assert.Equal(new[] { 0f, 1f, 0.8f }, alphas.Take(3));
 		Assert.All(alphas.Zip(alphas.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
 	}
