@@ -132,9 +132,11 @@ public class ShakeByDistance : MonoBehaviour
 
   private void Start()
   {
-    // Starts at zero and fully faded out, so nothing shakes until the player comes within range.
+    // Starts at zero and fully faded out, so nothing shakes until the player comes within range. The
+    // shaker is given it once; Update only changes it.
     this._shakeInstance = new CameraShakeInstance(0.0f, 0.0f);
     this._shakeInstance.StartFadeOut(0.0f);
+    CameraShaker.Instance.Shake(this._shakeInstance);
   }
 
   private void Update()
@@ -142,7 +144,6 @@ public class ShakeByDistance : MonoBehaviour
     float num = Mathf.Abs(Vector3.Distance(this.transform.position, this.Player.transform.position));
     if (num < this.Distance)
     {
-      CameraShaker.Instance.Shake(this._shakeInstance);
       // Strength scales linearly with closeness. At 2 units inside a Distance of 8 the factor is
       // 0.75, giving magnitude 2.25 and roughness 3.75.
       this._shakeInstance.Magnitude = (1f - num / this.Distance) * 3f;
@@ -155,7 +156,7 @@ public class ShakeByDistance : MonoBehaviour
         return;
       this._shakeInstance.Magnitude = 0.0f;
       this._shakeInstance.Roughness = 0.0f;
-      this._shakeInstance.StartFadeIn(1f);
+      this._shakeInstance.StartFadeOut(1f);
     }
   }
 }
@@ -181,14 +182,14 @@ public class ShakeOnTrigger : MonoBehaviour
 
   private void Start()
   {
-    // Faded out at once so it stays still until a collider enters.
+    // Faded out at once so it stays still until a collider enters; the shaker is given it once.
     this._shakeInstance = new CameraShakeInstance(2.5f, 4f);
     this._shakeInstance.StartFadeOut(0.0f);
+    CameraShaker.Instance.Shake(this._shakeInstance);
   }
 
   private void OnTriggerEnter(Collider c)
   {
-    CameraShaker.Instance.Shake(this._shakeInstance);
     this._shakeInstance.StartFadeIn(1f);
   }
 
@@ -325,7 +326,8 @@ public class FlashIntensity : MonoBehaviour
     // Reading .material gives this renderer its own material instance, so other objects sharing it
     // are not tinted.
     this.renderer.material.SetColor("_Color", color);
-    this.spriteRenderer.color = color;
+    if (this.spriteRenderer != null)
+      this.spriteRenderer.color = color;
   }
 
   public void Flash(float intensity = 3f)
@@ -333,7 +335,8 @@ public class FlashIntensity : MonoBehaviour
     this.enabled = true;
     this.baseColor = this.renderer.material.GetColor("_Color");
     this.renderer.material.SetFloat(this.param, intensity);
-    this.spriteRenderer.material.SetFloat(this.param, intensity);
+    if (this.spriteRenderer != null)
+      this.spriteRenderer.material.SetFloat(this.param, intensity);
   }
 
   private void Update()
@@ -343,7 +346,8 @@ public class FlashIntensity : MonoBehaviour
     if (this.renderer.material.GetFloat(this.param) <= 0.9f)
     {
       this.renderer.material.SetFloat(this.param, Mathf.Clamp(this.renderer.material.GetFloat(this.param) - Time.deltaTime * this.flashSmoothness, 0.0f, 1000f));
-      this.spriteRenderer.material.SetFloat(this.param, Mathf.Clamp(this.spriteRenderer.material.GetFloat(this.param) - Time.deltaTime * this.flashSmoothness, 0.0f, 1000f));
+      if (this.spriteRenderer != null)
+        this.spriteRenderer.material.SetFloat(this.param, Mathf.Clamp(this.spriteRenderer.material.GetFloat(this.param) - Time.deltaTime * this.flashSmoothness, 0.0f, 1000f));
     }
     else
     {
@@ -354,9 +358,9 @@ public class FlashIntensity : MonoBehaviour
       this.spriteRenderer.color = Color.Lerp(this.spriteRenderer.color, this.baseColor, Time.deltaTime * this.colorSmoothness);
     else
       this.renderer.material.SetColor("_Color", Color.Lerp(this.renderer.material.GetColor("_Color"), this.baseColor, Time.deltaTime * this.colorSmoothness));
-    // Turns itself off once the sprite colour, compared as an RGBA vector, is within 0.01 of
-    // baseColor and the intensity has eased back.
-    if (Vector4.Distance(this.spriteRenderer.color, this.baseColor) <= 0.01f && this.renderer.material.GetFloat(this.param) <= 1.01f)
+    // Turns itself off once the colour, compared as an RGBA vector, is within 0.01 of baseColor and
+    // the intensity has eased back.
+    if (Vector4.Distance(this.spriteRenderer != null ? this.spriteRenderer.color : this.renderer.material.GetColor("_Color"), this.baseColor) <= 0.01f && this.renderer.material.GetFloat(this.param) <= 1.01f)
       this.enabled = false;
   }
 }

@@ -48,35 +48,39 @@ public class ThumbstickController: Singleton<ThumbstickController> {
 			bool xDead = Mathf.Abs(offset.x) < deadZone;
 			bool yDead = Mathf.Abs(offset.y) < deadZone;
 
-			// The stick moves only when at least one axis is past the dead zone.
+			// The stick and the input move only when at least one axis is past the dead zone, else they
+			// rest at the centre.
 			if(!xDead || !yDead) {
 
 				Vector2 clampedOffset = Vector3.ClampMagnitude(offset, radius);
 				stick.localPosition = clampedOffset;
 
 				if(lockDirectional) {
-					// Values come from the raw offset divided by the radius, so they can go past
-					// ±1. The clamp here is applied only to the axis that is zero.
-					if(xDead && !yDead) {
+					// Only the longer axis counts, its offset divided by the radius and clamped to ±1.
+					if(Mathf.Abs(offset.x) < Mathf.Abs(offset.y)) {
 						Vector3 temp = new Vector3(0, offset.y / radius);
-						temp.x = Mathf.Clamp(temp.x, -1f, 1f);
+						temp.y = Mathf.Clamp(temp.y, -1f, 1f);
 						input = temp;
 						Debug.Log("Y: " + temp);
 					}
-					else if(!xDead && yDead) {
+					else {
 						Vector3 temp = new Vector3(offset.x / radius, 0f);
-						temp.y = Mathf.Clamp(temp.y, -1f, 1f);
+						temp.x = Mathf.Clamp(temp.x, -1f, 1f);
 						input = temp;
 						Debug.Log("X: " + temp);
 					}
 				}
 				else {
-					// Only y is clamped, so x can go past ±1 when the finger is beyond the radius.
 					Vector3 temp = new Vector3(offset.x / radius, offset.y / radius);
+					temp.x = Mathf.Clamp(temp.x, -1f, 1f);
 					temp.y = Mathf.Clamp(temp.y, -1f, 1f);
 					input = temp;
 					Debug.Log("Both:" + temp);
 				}
+			}
+			else {
+				stick.localPosition = Vector3.zero;
+				input = Vector3.zero;
 			}
 		}
 		else {

@@ -175,24 +175,34 @@ public class EffectTests {
 
 	[Fact]
 	public void FlashIntensityRaisesTheIntensityAndEasesItBackAndTints() {
-		FlashIntensity flash = null;
+		FlashIntensity flash = null, lineFlash = null;
 		SpriteRenderer sprite = null;
+		LineRenderer line = null;
 		Load(() => {
 			GameObject part = new GameObject("Part");
 			sprite = part.AddComponent<SpriteRenderer>();
 			flash = part.AddComponent<FlashIntensity>();
+			GameObject trail = new GameObject("Trail");
+			line = trail.AddComponent<LineRenderer>();
+			lineFlash = trail.AddComponent<FlashIntensity>();
 		});
 
 		flash.Flash();
+		// A renderer that is no sprite eases back and turns itself off too.
+		lineFlash.Flash();
 		Assert.Equal(3f, sprite.material.GetFloat("_Intensity"));
 		Player.Run(1);
 		float eased = sprite.material.GetFloat("_Intensity");
 		Player.Run(30);
 		Assert.InRange(sprite.material.GetFloat("_Intensity"), 1f, eased - 0.5f);
+		Assert.InRange(line.material.GetFloat("_Intensity"), 1f, 1.01f);
+		Assert.False(lineFlash.enabled);
 
 		Color red = new Color(1, 0, 0);
 		flash.FlashColor(red);
+		lineFlash.FlashColor(red);
 		Player.Run(5);
+		Assert.Equal(red, line.material.GetColor("_Color"));
 		Assert.Equal(red, sprite.color);
 		Assert.Equal(red, sprite.material.GetColor("_Color"));
 	}

@@ -125,6 +125,27 @@ public class GameTests {
 		Assert.Equal(1.22f, head.position.y, 3);
 	}
 
+	static Vector3 Stick(float x, float y) {
+		Player.finger = new Vector3(x, y);
+		Player.Run(1);
+		return new Vector3(ThumbstickController.Instance.HorizontalInput, ThumbstickController.Instance.VerticalInput);
+	}
+
+	[Fact]
+	public void TheThumbstickGivesTheLongerAxisWithinOneAndRestsInTheDeadZone() {
+		Load();
+		// The stick's centre is at pixel (190, 135); a unit is 90 pixels, the radius 1, the dead zone 0.2.
+		Stick(190, 135);
+		Assert.Equal(new Vector3(0, 1), Stick(190, 315));
+		Assert.Equal(new Vector3(1, 0), Stick(370, 135));
+		Assert.Equal(new Vector3(0, 1), Stick(235, 225));
+		Assert.Equal(Vector3.zero, Stick(199, 144));
+		Assert.Equal(Vector3.zero, ThumbstickController.Instance.stick.localPosition);
+
+		ThumbstickController.Instance.lockDirectional = false;
+		Assert.Equal(new Vector3(1, 0.5f), Stick(370, 180));
+	}
+
 	[Fact]
 	public void EatingTwoFoodsScoresGrowsTwoFollowingPartsAndPlaysTheSound() {
 		GameController game = Started();
