@@ -61,15 +61,11 @@ public class Bodypart : MonoBehaviour
 
   private void Update()
   {
-    float num = Vector3.Distance(this.transform.position, this.target.position);
-    Transform transform = this.transform;
-    Vector3 position = transform.position;
-    Vector3 position2 = this.target.position;
+    float distance = Vector3.Distance(this.transform.position, this.target.position);
     // The factor is speedProximity divided by the gap, times deltaTime, so each step moves
     // speedProximity * deltaTime units whatever the gap. With 5 and 0.02 that is 0.1 units. Once
     // the gap is shorter, Lerp clamps the factor to 1 and the part lands on target.
-    position = Vector3.Lerp(position, position2, Globals.speedProximity / num * Time.deltaTime);
-    transform.position = position;
+    this.transform.position = Vector3.Lerp(this.transform.position, this.target.position, Globals.speedProximity / distance * Time.deltaTime);
   }
 }
 
@@ -382,11 +378,9 @@ public class FlashText : MonoBehaviour
 
   private void Update()
   {
-    Color targetColor = this.targetColor;
     // Alpha heads to 1 while the text is under half visible, otherwise to 0. It covers deltaTime /
     // flashCycle of the gap per frame: 20% at 0.02 and 0.1.
-    targetColor.a = Mathf.Lerp(targetColor.a, this.text.color.a < 0.5f ? 1f : 0.0f, Time.deltaTime / this.flashCycle);
-    this.targetColor = targetColor;
+    this.targetColor.a = Mathf.Lerp(this.targetColor.a, this.text.color.a < 0.5f ? 1f : 0.0f, Time.deltaTime / this.flashCycle);
     this.text.color = this.targetColor;
     if (this.text.color.a <= 0.01f)
     {
