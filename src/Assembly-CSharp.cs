@@ -137,13 +137,13 @@ public class ShakeByDistance : MonoBehaviour
 
   private void Update()
   {
-    float num = Mathf.Abs(Vector3.Distance(this.transform.position, this.Player.transform.position));
-    if (num < this.Distance)
+    float distance = Mathf.Abs(Vector3.Distance(this.transform.position, this.Player.transform.position));
+    if (distance < this.Distance)
     {
       // Strength scales linearly with closeness. At 2 units inside a Distance of 8 the factor is
       // 0.75, giving magnitude 2.25 and roughness 3.75.
-      this._shakeInstance.Magnitude = (1f - num / this.Distance) * 3f;
-      this._shakeInstance.Roughness = (1f - num / this.Distance) * 5f;
+      this._shakeInstance.Magnitude = (1f - distance / this.Distance) * 3f;
+      this._shakeInstance.Roughness = (1f - distance / this.Distance) * 5f;
       this._shakeInstance.StartFadeIn(1f);
     }
     else
@@ -252,9 +252,9 @@ public class FlashInAnimation : MonoBehaviour
     }
     if (this.rend == null)
       return;
-    Color color1 = this.rend.color;
-    color1.a = a;
-    this.rend.color = color1;
+    Color rendColor = this.rend.color;
+    rendColor.a = a;
+    this.rend.color = rendColor;
   }
 
   private float GetAlpha()
