@@ -404,7 +404,7 @@ public class Food : MonoBehaviour
     this.consumeFX = Resources.Load<AudioClip>("food");
     // The burst spawns half a unit above the food as its own object, so it outlives the 0.2 second
     // removal below.
-    Object.Instantiate<ParticleSystem>(this.ps, this.transform.position + new Vector3(0.0f, 0.5f, 0.0f), this.transform.rotation).Play();
+    Object.Instantiate(this.ps, this.transform.position + new Vector3(0.0f, 0.5f, 0.0f), this.transform.rotation).Play();
     GlobalAudio.Instance.PlayOneShot(this.consumeFX);
     Object.Destroy(this.gameObject, 0.2f);
   }

@@ -87,7 +87,7 @@ public class Snake : MonoBehaviour {
 			startPos.x -= 0.1f;
 			startPos.y -= 0.1f;
 			part.transform.position = startPos;
-			StartCoroutine(part.GetComponent<Bodypart>().MoveToRoutine(2, startPos, position));
+			StartCoroutine(part.MoveToRoutine(2, startPos, position));
 		}
 
 		ouroboros();
